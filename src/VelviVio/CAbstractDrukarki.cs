@@ -163,9 +163,6 @@ namespace VelviVio
                 return true;
             }
 
-            // Every failure path ends with this message, replacing a more specific StatusChanged
-            // set by a catch above; DataReceivedError still holds the specific text.
-            StatusChanged = string.Format("{0} already in use", Settings.Port.PortName);
             return false;
         }
 

@@ -144,9 +144,9 @@ namespace VelviVio
             //usuwanie tatw poczatkowych
             string[] received1 = aaa.Split(del_2);
             int nr;
-            // The error number is the text before the first '$' or '#'. Fewer than three parts
-            // after splitting means the reply is not recognised, and the code becomes -998.
-            if (received1.Length > 2)
+            // The error number is the text before the first '$' or '#'. A reply with no separator
+            // is not recognised, and the code becomes -998.
+            if (received1.Length > 1)
             {
                 if (Int32.TryParse(received1[0].ToString(), out nr))
                 {
@@ -253,9 +253,9 @@ namespace VelviVio
                 // step. For the body "A" (0x41), 0x41 ^ 0xFF = 0xBE, so "BE" is sent.
                 bb = bb ^ int.Parse(aa.Substring(i, 2), System.Globalization.NumberStyles.HexNumber);
             }
-            // "X" has no fixed width, so values below 0x10 come out as one digit (0x0A gives "A").
+            // Always two digits, so values below 0x10 keep their leading zero (0x0A gives "0A").
             // Values above 0xFF cannot occur, because every byte fits in eight bits.
-            return bb.ToString("X");
+            return bb.ToString("X2");
         }
 
         //! addOpis dodaje opis błędu do kontróli
