@@ -161,12 +161,7 @@ namespace VelviVio
             {
                 nr = -998;
             }
-            // Only non-zero codes overwrite DataReceivedError, so after a success the text from an
-            // earlier call stays in place.
-            if (nr != 0)
-            {
-                BladDodajOpis(nr);
-            }
+            BladDodajOpis(nr);
 
             try
             {
@@ -1390,10 +1385,12 @@ namespace VelviVio
 
         public bool Wynik(int i, bool msg)
         {
-            // Only positive codes count as failure. The internal codes -999 (no reply) and -998
-            // (bad reply) return true.
+            // Only positive codes count as failure, and set DataReceivedError from that code, so a
+            // cancel sent after a failed close does not leave its "OK" in the message. The internal
+            // codes -999 (no reply) and -998 (bad reply) return true.
             if (i > 0)
             {
+                BladDodajOpis(i);
                 if (msg)
                 {
                     MessageBox.Show(DataReceivedError);

@@ -169,11 +169,14 @@ namespace VelviVio.Tests
         }
 
         [Fact]
-        public void LiniaBezParagonuDajeKod21()
+        public void LiniaBezParagonuDajeKod21AKolejnyKod0DajeOK()
         {
             Assert.False(Okna.Zamykaj(() => vento.TransactionLine(1, "Chleb", 1, "szt", 'A', 3.5m, 3.5m, 0)));
             Odpowiedz("21#l");
             Assert.StartsWith("21: ", vento.DataReceivedError);
+            Assert.Equal(0, vento.LBFEED(1));
+            Odpowiedz("0#l");
+            Assert.Equal("OK", vento.DataReceivedError);
         }
 
         [Fact]
