@@ -28,6 +28,11 @@ namespace VelviVio.Tests
                     OnKeyUp(new KeyEventArgs((Keys)char.ToUpper(znak)));
                 }
             }
+
+            public void Pusc(Keys klawisz)
+            {
+                OnKeyUp(new KeyEventArgs(klawisz));
+            }
         }
 
         private readonly Form okno = new Form();
@@ -62,6 +67,29 @@ namespace VelviVio.Tests
             pole.Wpisz("Lx");
             Assert.Equal("Lublin", pole.Text);
             Assert.Equal("ublin", pole.SelectedText);
+        }
+
+        [Fact]
+        public void KazdyKlawiszDochodziDoZdarzenKeyPressIKeyUp()
+        {
+            pole.Items.AddRange(new object[] { "Kraków", "Lublin" });
+            int nacisniete = 0, puszczone = 0;
+            pole.KeyPress += (s, e) => nacisniete++;
+            pole.KeyUp += (s, e) => puszczone++;
+            pole.Wpisz("Lx");
+            pole.Pusc(Keys.Back);
+            Assert.Equal(2, nacisniete);
+            Assert.Equal(3, puszczone);
+        }
+
+        [Fact]
+        public void PuszczonyCtrlNieZmieniaTekstu()
+        {
+            pole.Items.AddRange(new object[] { "Kraków", "Lublin" });
+            pole.Wpisz("Lu");
+            pole.SelectAll();
+            pole.Pusc(Keys.ControlKey);
+            Assert.Equal("Lublin", pole.Text);
         }
 
         [Fact]

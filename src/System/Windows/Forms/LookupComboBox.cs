@@ -40,7 +40,6 @@ namespace System.Windows.Forms
                     if (index > -1)
                     {
                         isTextCorrect = true;
-                        base.OnKeyPress(e);
                     }
                     else
                     {
@@ -50,6 +49,7 @@ namespace System.Windows.Forms
                     }
                 }
             }
+            base.OnKeyPress(e);
         }
 
         protected override void OnKeyUp(KeyEventArgs e)
@@ -66,11 +66,14 @@ namespace System.Windows.Forms
                 e.KeyCode == Keys.Home ||
                 e.KeyCode == Keys.End ||
                 e.KeyCode == Keys.ShiftKey ||
+                e.KeyCode == Keys.ControlKey ||
                 e.KeyCode == Keys.Tab ||
                 e.KeyCode == Keys.Menu)
             {                
                 // These keys must not complete, or Backspace would refill the tail it just
-                // removed.
+                // removed and a lone Ctrl with the caret at the start would replace the text with
+                // the first item.
+                base.OnKeyUp(e);
                 return;
             }
 
@@ -114,9 +117,6 @@ namespace System.Windows.Forms
                         // Highlights from the end of the typed prefix onward, so the next
                         // keystroke overwrites the suggestion.
                         SelectionLength = attachedText.Length;
-
-                        //Now call the Base/Overriding Function
-                        base.OnKeyUp(e);
                     }
                 }
 
@@ -143,11 +143,10 @@ namespace System.Windows.Forms
                     //Select the attached text
                     SelectionStart = typedText.Length;
                     SelectionLength = attachedText.Length;
-
-                    //Now call the Base/Overriding Function
-                    base.OnKeyUp(e);
                 }
             }            
+            //Now call the Base/Overriding Function
+            base.OnKeyUp(e);
         }
 
     }
