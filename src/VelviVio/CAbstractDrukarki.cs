@@ -247,9 +247,8 @@ namespace VelviVio
 
                 if (ascii)
                 {
-                    // StrToHex formats each char code with at least two hex digits. A code above
-                    // 0xFF gives more digits, which shifts the pairs HexToBytes reads, and an
-                    // odd-length string makes HexToBytes return null.
+                    // StrToHex gives two hex digits per char, so HexToBytes reads one byte per
+                    // char; a char above 0xFF goes as '?'.
                     data = StrToHex(data);
                     byte[] bajty = HexToBytes(data);
                     _serialPort.Write(bajty, 0, bajty.Length);
@@ -339,9 +338,8 @@ namespace VelviVio
                     System.Threading.Thread.Sleep(new TimeSpan(0, 0, 0, 0, 25));
                 }
             }
-            // Data still arriving on the last pass is dropped here, because only a timeout returns
-            // what was collected.
-            return string.Empty;
+            // Data still arriving on the last pass is returned as collected so far.
+            return odebrane;
         }
 
         public string ReadPort(int czasNasluchiwania)
@@ -373,15 +371,15 @@ namespace VelviVio
         }
 
         /// <summary>
-        /// Lower-case two-digit hex per char, e.g. "AB" gives "4142". Chars above 0xFF produce more
-        /// than two digits.
+        /// Lower-case two-digit hex per char, e.g. "AB" gives "4142". Chars above 0xFF fit in no
+        /// byte and go as '?' ("3f"), as the ASCII encoder writes them.
         /// </summary>
         public static string StrToHex(string asciiString)
         {
             string wynik = "";
             foreach (char znak in asciiString)
             {
-                wynik += string.Format("{0:x2}", (int)znak);
+                wynik += string.Format("{0:x2}", znak > 0xFF ? '?' : (int)znak);
             }
             return wynik;
         }

@@ -11,7 +11,7 @@ namespace VelviVio
         /// charAscii and charUtf8 are parallel arrays: a letter at index j in charUtf8 maps to
         /// index j here. Both must keep the same order and length.
         /// </summary>
-        private char[] charAscii = { 'e', 'o', 'a', 's', 'l', 'z', 'x', 'c', 'n', 'E', 'O', 'A', 'S', 'L', 'Z', 'X', 'C', 'N' };
+        private char[] charAscii = { 'e', 'o', 'a', 's', 'l', 'z', 'z', 'c', 'n', 'E', 'O', 'A', 'S', 'L', 'Z', 'Z', 'C', 'N' };
         private char[] charUtf8 = { 'ę', 'ó', 'ą', 'ś', 'ł', 'ż', 'ź', 'ć', 'ń', 'Ę', 'Ó', 'Ą', 'Ś', 'Ł', 'Ż', 'Ź', 'Ć', 'Ń' };
 
         //! konstrukor CNovitusVento
@@ -191,6 +191,8 @@ namespace VelviVio
             }
             catch
             {
+                nr = -998;
+                BladDodajOpis(nr);
             }
             // 0 means success. Positive values are printer codes. -999 means no reply and -998
             // means an unparsable reply.
@@ -506,14 +508,6 @@ namespace VelviVio
             {
                 PTU_1 += i + "/";
             }
-            if (nr_kasy != "")
-            {
-                PTU_1 += (nr_kasy);
-                if (nr_kasy != "")
-                {
-                    PTU_1 += (nr_kasy);
-                }
-            }
             CommPortSend(Ps1, "$p", PTU_1, nr_kasy, kasjer, true);
             string[] p1a = null;
             string[] p2a = null;
@@ -563,14 +557,6 @@ namespace VelviVio
             foreach (string i in PTU)
             {
                 PTU_1 += i + "/";
-            }
-            if (nr_kasy != "")
-            {
-                PTU_1 += (nr_kasy);
-                if (nr_kasy != "")
-                {
-                    PTU_1 += (nr_kasy);
-                }
             }
 
             CommPortSend(Ps1, "$P", PTU_1, nr_kasy, kasjer, true);
@@ -624,7 +610,7 @@ namespace VelviVio
             // The header reply is read with a longer wait (50) and a checksum. p1a is read only
             // when the code is 1.
             int czyBlad = CommPortReceived(ref p1a, ref p2a, true, 50);
-            // p1a is used only on code 1, and it can still be null if parsing failed.
+            // p1a is used only on code 1; a reply whose parts cannot be read gives -998 instead.
             if (czyBlad == 1)
             {
                 naglowek = p1a[0];
@@ -1068,7 +1054,7 @@ namespace VelviVio
 
             int i = this.LBSETPTU(7, DateTime.Today, TPU, nr_kasy, kasjer);
 
-            if (i > 0)
+            if (i != 0)
             {
                 MessageBox.Show(this.DataReceivedError);
                 return false;
@@ -1295,7 +1281,7 @@ namespace VelviVio
         public override bool ReportFs(DateTime str, DateTime end, string kasjer, string nr_kasy)
         {
 
-            int i = this.LBFSKREP(0, str, end, kasjer, nr_kasy);
+            int i = this.LBFSKREP(0, str, end, nr_kasy, kasjer);
             return (Wynik(i, true));
         }
 
@@ -1307,7 +1293,7 @@ namespace VelviVio
         */
         public override bool Report(DateTime str, DateTime end, string kasjer, string nr_kasy)
         {
-            int i = this.LBFSKREP(1, str, end, kasjer, nr_kasy);
+            int i = this.LBFSKREP(1, str, end, nr_kasy, kasjer);
             return (Wynik(i, true));
         }
 
@@ -1322,7 +1308,7 @@ namespace VelviVio
             // The last day of the month is the first day plus one month minus one day; a 30-day
             // month gives day 30.
             DateTime end = str.AddMonths(1).AddDays(-1);
-            int i = this.LBFSKREP(6, str, end, kasjer, nr_kasy);
+            int i = this.LBFSKREP(6, str, end, nr_kasy, kasjer);
             return (Wynik(i, true));
         }
 
@@ -1335,7 +1321,7 @@ namespace VelviVio
         {
             DateTime str = new DateTime(month.Year, month.Month, 1);
             DateTime end = str.AddMonths(1).AddDays(-1);
-            int i = this.LBFSKREP(7, str, end, kasjer, nr_kasy);
+            int i = this.LBFSKREP(7, str, end, nr_kasy, kasjer);
             return (Wynik(i, true));
         }
 
@@ -1348,7 +1334,7 @@ namespace VelviVio
         public override bool ReportFs(int str, int end, string kasjer, string nr_kasy)
         {
 
-            int i = this.LBFSKREP(16, str, end, kasjer, nr_kasy);
+            int i = this.LBFSKREP(16, str, end, nr_kasy, kasjer);
             return (Wynik(i, true));
         }
 
@@ -1360,7 +1346,7 @@ namespace VelviVio
         */
         public override bool Report(int str, int end, string kasjer, string nr_kasy)
         {
-            int i = this.LBFSKREP(17, str, end, kasjer, nr_kasy);
+            int i = this.LBFSKREP(17, str, end, nr_kasy, kasjer);
             return (Wynik(i, true));
         }
 
@@ -1371,7 +1357,7 @@ namespace VelviVio
         */
         public override bool ReportDay(DateTime dat, string kasjer, string nr_kasy)
         {
-            int i = this.LBDAYREP(dat, kasjer, nr_kasy);
+            int i = this.LBDAYREP(dat, nr_kasy, kasjer);
             return (Wynik(i, true));
         }
 
@@ -1385,10 +1371,10 @@ namespace VelviVio
 
         public bool Wynik(int i, bool msg)
         {
-            // Only positive codes count as failure, and set DataReceivedError from that code, so a
-            // cancel sent after a failed close does not leave its "OK" in the message. The internal
-            // codes -999 (no reply) and -998 (bad reply) return true.
-            if (i > 0)
+            // Every non-zero code counts as failure, the internal codes -999 (no reply) and -998
+            // (bad reply) included, and sets DataReceivedError from that code, so a cancel sent
+            // after a failed close does not leave its "OK" in the message.
+            if (i != 0)
             {
                 BladDodajOpis(i);
                 if (msg)

@@ -1,8 +1,10 @@
 // Stand-in for the fiscal printer that CNovitusVento drives. It is not the printer's firmware: it
 // sits on the printer's end of a serial port (one side of a socat pty pair), answers ENQ and DLE
 // with a status byte and each ESC P ... ESC \ frame with a frame holding the error number, '#' and
-// the command's letter, from its own state, and prints every frame it takes as one line.
+// the command's letter, from its own state, and prints every frame it takes as one line, also
+// appended, before the answer goes out, to the file named by its second argument where one is given.
 using System;
+using System.IO;
 using System.IO.Ports;
 using System.Text;
 
@@ -18,9 +20,11 @@ namespace NovitusPrinter
         private static bool paragonOtwarty;
         private static bool ostatniParagonOk = true;
         private static string naglowek = "";
+        private static string dziennik;
 
         public static void Main(string[] args)
         {
+            dziennik = args.Length > 1 ? args[1] : null;
             SerialPort port = new SerialPort(args[0], 9600);
             port.Open();
             Console.WriteLine("printer on {0}", args[0]);
@@ -185,7 +189,12 @@ namespace NovitusPrinter
 
         private static string Zapisz(string komenda, string parametry, string tekst, string odpowiedz)
         {
-            Console.WriteLine("{0} [{1}] \"{2}\" -> {3}", komenda, parametry, tekst.Replace("\r", "|").Replace("\u00ff", ""), odpowiedz);
+            string linia = string.Format("{0} [{1}] \"{2}\" -> {3}", komenda, parametry, tekst.Replace("\r", "|").Replace("\u00ff", ""), odpowiedz);
+            Console.WriteLine(linia);
+            if (dziennik != null)
+            {
+                File.AppendAllText(dziennik, linia + "\n");
+            }
             return odpowiedz;
         }
     }

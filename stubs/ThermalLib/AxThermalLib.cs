@@ -86,7 +86,8 @@ namespace ThermalLib
 
         public int THLAddFormPlat(short typ, string nazwa, string kwota)
         {
-            return Rozkaz("THLAddFormPlat", paragonOtwarty ? 0 : 21, typ, nazwa, kwota);
+            int kod = !paragonOtwarty ? 21 : string.IsNullOrEmpty(nazwa) ? 46 : 0;
+            return Rozkaz("THLAddFormPlat", kod, typ, nazwa, kwota);
         }
 
         public int LBTREXITCAN(short pc, string numer, string kasjer, string numerSystemowy)

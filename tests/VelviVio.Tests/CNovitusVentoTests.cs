@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using Xunit;
 
 namespace VelviVio.Tests
@@ -37,6 +38,15 @@ namespace VelviVio.Tests
         private void Odpowiedz(string cialo)
         {
             Assert.Equal("\u001bP" + cialo + "\u001b\\", vento.DataReceived);
+        }
+
+        /// <summary>
+        /// The stand-in printer's line for the last frame it took.
+        /// </summary>
+        private static string Ramka()
+        {
+            string[] linie = File.ReadAllLines(Environment.GetEnvironmentVariable("VELVIVIO_PRINTER_LOG"));
+            return linie[linie.Length - 1];
         }
 
         private static void Sygnal(string sygnal)
@@ -100,6 +110,8 @@ namespace VelviVio.Tests
             Odpowiedz("0#p");
             Assert.True(vento.LOGOUT("Anna", "1"));
             Odpowiedz("0#q");
+            Assert.True(vento.LOGIN("Łukasz", "1"));
+            Assert.Equal("#p [0] \"?ukasz|1|\" -> 0#p", Ramka());
         }
 
         [Fact]
@@ -107,14 +119,15 @@ namespace VelviVio.Tests
         {
             DateTime dzis = DateTime.Today;
             Assert.True(vento.ReportFs(dzis.AddDays(-7), dzis, "Anna", "1"));
+            Assert.EndsWith(";0] \"1|Anna|\" -> 0#o", Ramka());
             Assert.True(vento.Report(dzis.AddDays(-7), dzis, "Anna", "1"));
             Assert.True(vento.ReportFs(dzis, "Anna", "1"));
             Assert.True(vento.Report(dzis, "Anna", "1"));
             Assert.True(vento.ReportFs(1, 5, "Anna", "1"));
             Assert.True(vento.Report(1, 5, "Anna", "1"));
-            Odpowiedz("0#o");
+            Assert.Equal("#o [17] \"1/5/1|Anna|\" -> 0#o", Ramka());
             Assert.True(vento.ReportDay(dzis.AddDays(-1), "Anna", "1"));
-            Odpowiedz("0#r");
+            Assert.EndsWith(";1] \"1|Anna|\" -> 0#r", Ramka());
             Assert.True(vento.ReportDay(dzis, "Anna", "1"));
             Odpowiedz("0#r");
         }
@@ -123,9 +136,9 @@ namespace VelviVio.Tests
         public void StawkiPTU()
         {
             Assert.True(vento.SetPTU(new[] { "23", "8", "5", "0", "", "zw", "" }, "1", "Anna"));
-            Odpowiedz("0#p");
+            Assert.Equal("$p [7] \"23/8/5/0/101/100/101/1|Anna|\" -> 0#p", Ramka());
             Assert.Equal(0, vento.LBSETAUTOPTU(7, DateTime.Now, 1, new[] { "23", "8", "5", "0", "", "zw", "" }, "1", "Anna"));
-            Odpowiedz("0#P");
+            Assert.EndsWith(";1] \"23/8/5/0/101/100/101/1|Anna|\" -> 0#P", Ramka());
             Assert.Equal(0, Okna.Zamykaj(() => vento.LBGETAUTOPTU()));
             Odpowiedz("0#R");
         }
@@ -195,6 +208,8 @@ namespace VelviVio.Tests
             try
             {
                 Assert.False(vento.IsReceived());
+                Assert.False(Okna.Zamykaj(() => vento.TransactionStart()));
+                Assert.Equal("Brak odpowiedzi z drukarki", vento.DataReceivedError);
             }
             finally
             {

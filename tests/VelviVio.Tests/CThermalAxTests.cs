@@ -1,5 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Runtime.CompilerServices;
+using System.Threading;
 using VelviVio.druk_fiskalne;
 using Xunit;
 
@@ -72,6 +75,35 @@ namespace VelviVio.Tests
         }
 
         [Fact]
+        public void OdrzuconaFormaPlatnosciNieZamykaParagonu()
+        {
+            Assert.True(drukarka.TransactionStart());
+            Assert.True(drukarka.TransactionLine(1, "Chleb", 1, "szt", 'A', 3.5m, 3.5m, 0));
+            Assert.False(Okna.Zamykaj(() => drukarka.TransactionFinish(2m, 1.5m, 3.5m, "")));
+            Assert.StartsWith("46 - ", drukarka.DataReceivedError);
+
+            Assert.True(drukarka.TransactionStart());
+            Assert.True(drukarka.TransactionLine(1, "Chleb", 1, "szt", 'A', 3.5m, 3.5m, 0));
+            Assert.False(Okna.Zamykaj(() => drukarka.TransactionFinish(1m, 1.5m, 1m, 3.5m, "Visa", "")));
+            Assert.StartsWith("46 - ", drukarka.DataReceivedError);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void PorzucInnaDrukarke()
+        {
+            new CThermalAx();
+        }
+
+        [Fact]
+        public void PorzuconaDrugaDrukarkaNieZamykaPortu()
+        {
+            PorzucInnaDrukarke();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.True(Okna.Zamykaj(() => drukarka.LOGIN("Anna", "1")));
+        }
+
+        [Fact]
         public void LogowanieKasjera()
         {
             Assert.True(drukarka.LOGIN("Anna", "1"));
@@ -89,6 +121,22 @@ namespace VelviVio.Tests
             Assert.True(drukarka.ReportFs(1, 5, "Anna", "1"));
             Assert.True(drukarka.Report(1, 5, "Anna", "1"));
             Assert.True(drukarka.ReportDay(dzis, "Anna", "1"));
+
+            CultureInfo kultura = Thread.CurrentThread.CurrentCulture;
+            TextWriter konsola = Console.Out;
+            StringWriter wydruk = new StringWriter();
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("pl-PL");
+            Console.SetOut(wydruk);
+            try
+            {
+                Assert.True(drukarka.ReportFs(new DateTime(2026, 3, 2), new DateTime(2026, 3, 9), "Anna", "1"));
+            }
+            finally
+            {
+                Console.SetOut(konsola);
+                Thread.CurrentThread.CurrentCulture = kultura;
+            }
+            Assert.Contains("LBFSKREP1(0, 26/03/02, 26/03/09, 1, Anna) -> 0", wydruk.ToString());
         }
 
         [Fact]

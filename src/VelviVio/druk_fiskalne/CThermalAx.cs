@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace VelviVio.druk_fiskalne
@@ -11,6 +13,7 @@ namespace VelviVio.druk_fiskalne
         /// printer connection.
         /// </summary>
         private static CThermalAxForm cThermalAXForm;
+        private static int ileInstancji;
 
         #region Inicjalizacja
 
@@ -24,17 +27,19 @@ namespace VelviVio.druk_fiskalne
             {
                 cThermalAXForm=new CThermalAxForm();
             }
+            Interlocked.Increment(ref ileInstancji);
 
             this.Open2();
             this.Bell();
         }
         /// <summary>
-        /// The finalizer closes the shared port, so collecting any instance closes the connection
-        /// for the others too.
+        /// The finalizer closes the shared port only when the last instance is collected, so the
+        /// others keep their connection.
         /// </summary>
         ~CThermalAx()
         {
-            this.Close();
+            if (Interlocked.Decrement(ref ileInstancji) == 0)
+                this.Close();
         }
 
         public override string ToString()
@@ -667,8 +672,8 @@ namespace VelviVio.druk_fiskalne
             string nazwa = nazwa_karty;
             string wplata = karta.ToString("F2").Replace(',', '.');
 
-            // Registers the card amount as payment form 1 before closing the receipt; its result
-            // is overwritten without being checked.
+            // Registers the card amount as payment form 1; the receipt is closed only when the
+            // printer took it.
             int ki = cThermalAXForm.AxThermalLib.THLAddFormPlat(typ1, nazwa, wplata);
 
             short KodKaucji;
@@ -689,7 +694,8 @@ namespace VelviVio.druk_fiskalne
             string n4 = "";
             string n5 = "";
             KodKaucji = 0;
-            ki = cThermalAXForm.AxThermalLib.LBTRXEND1(KodKaucji, TypSuwuPapieru, TypDrukuInformacji, Przelicznik, n1, n2, n3, n4, n5);
+            if (ki == 0)
+                ki = cThermalAXForm.AxThermalLib.LBTRXEND1(KodKaucji, TypSuwuPapieru, TypDrukuInformacji, Przelicznik, n1, n2, n3, n4, n5);
             if (ki > 0)
                 this.TransactionCancel();
             return Wynik(ki, true);
@@ -702,14 +708,13 @@ namespace VelviVio.druk_fiskalne
         public override bool TransactionFinish(decimal gotowka, decimal karta, decimal inne, decimal total, string nazwa_karty, string nazwa_inne)
         {
             // Adds card (form 1) and other (form 4) payments only when their amounts are positive,
-            // and then closes with the cash remainder. The results of the add-form calls are not
-            // checked.
+            // and then closes with the cash remainder, once every form was taken.
             short typ1 = 1;
 
             string nazwa = nazwa_karty;
             string wplata = karta.ToString("F2").Replace(',', '.');
 
-            int ki;
+            int ki = 0;
             if (karta > 0)
                 ki = cThermalAXForm.AxThermalLib.THLAddFormPlat(typ1, nazwa, wplata); 
             
@@ -717,7 +722,7 @@ namespace VelviVio.druk_fiskalne
             nazwa = nazwa_inne;
             wplata = inne.ToString("F2").Replace(',', '.');
 
-            if (inne > 0)
+            if (inne > 0 && ki == 0)
                 ki = cThermalAXForm.AxThermalLib.THLAddFormPlat(typ1, nazwa, wplata);
             
             short KodKaucji;
@@ -738,7 +743,8 @@ namespace VelviVio.druk_fiskalne
             KodKaucji = 0;
             TypDrukuInformacji = 1;
             Przelicznik = "";
-            ki = cThermalAXForm.AxThermalLib.LBTRXEND1(KodKaucji, TypSuwuPapieru, TypDrukuInformacji, Przelicznik, n1, n2, n3, n4, n5);
+            if (ki == 0)
+                ki = cThermalAXForm.AxThermalLib.LBTRXEND1(KodKaucji, TypSuwuPapieru, TypDrukuInformacji, Przelicznik, n1, n2, n3, n4, n5);
 
             if (ki > 0)
                 this.TransactionCancel();
@@ -765,10 +771,10 @@ namespace VelviVio.druk_fiskalne
 
         public override bool ReportFs(DateTime str,DateTime end,string kasjer,string nr_kasy)
         {
-            // Dates go as yy/MM/dd, e.g. 2 March gives "../03/02" after the year. Replacing '-'
-            // covers cultures whose date separator is a dash.
-            string p3 = str.ToString("yy/MM/dd").Replace('-','/');
-            string p4 = end.ToString("yy/MM/dd").Replace('-', '/');
+            // Dates go as yy/MM/dd, e.g. 2 March gives "../03/02" after the year, with '/' in
+            // every culture.
+            string p3 = str.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
+            string p4 = end.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
             // Report type 0 is the fiscal range report and type 1 the non-fiscal one. The monthly
             // overloads use 6 and 7.
             int ki = cThermalAXForm.AxThermalLib.LBFSKREP1(0, p3, p4, nr_kasy, kasjer);
@@ -776,8 +782,8 @@ namespace VelviVio.druk_fiskalne
         }
         public override bool Report(DateTime str, DateTime end, string kasjer, string nr_kasy)
         {
-            string p3 = str.ToString("yy/MM/dd").Replace('-','/');
-            string p4 = end.ToString("yy/MM/dd").Replace('-', '/');
+            string p3 = str.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
+            string p4 = end.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
             int ki = cThermalAXForm.AxThermalLib.LBFSKREP1(1, p3, p4, nr_kasy, kasjer);
             return Wynik(ki, true);
         }
@@ -787,8 +793,8 @@ namespace VelviVio.druk_fiskalne
             // e.g. any day in February of a leap year gives 1 to 29 February.
             DateTime st = new DateTime(month.Year, month.Month, 1);
             DateTime end = st.AddMonths(1).AddDays(-1);
-            string p3 = st.ToString("yy/MM/dd").Replace('-','/');
-            string p4 = end.ToString("yy/MM/dd").Replace('-', '/');
+            string p3 = st.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
+            string p4 = end.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
             int ki = cThermalAXForm.AxThermalLib.LBFSKREP1(6,p3, p4, nr_kasy, kasjer);
             return Wynik(ki, true);
         }
@@ -796,8 +802,8 @@ namespace VelviVio.druk_fiskalne
         {
             DateTime st = new DateTime(month.Year, month.Month, 1);
             DateTime end = st.AddMonths(1).AddDays(-1);
-            string p3 = st.ToString("yy/MM/dd").Replace('-','/');
-            string p4 = end.ToString("yy/MM/dd").Replace('-', '/');
+            string p3 = st.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
+            string p4 = end.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
             int ki = cThermalAXForm.AxThermalLib.LBFSKREP1(7, p3, p4, nr_kasy, kasjer);
             return Wynik(ki, true);
         }
