@@ -125,8 +125,10 @@ namespace VelviVio.Tests
             Assert.True(vento.Report(dzis, "Anna", "1"));
             Assert.True(vento.ReportFs(1, 5, "Anna", "1"));
             Assert.True(vento.Report(1, 5, "Anna", "1"));
+            Odpowiedz("0#o");
             Assert.Equal("#o [17] \"1/5/1|Anna|\" -> 0#o", Ramka());
             Assert.True(vento.ReportDay(dzis.AddDays(-1), "Anna", "1"));
+            Odpowiedz("0#r");
             Assert.EndsWith(";1] \"1|Anna|\" -> 0#r", Ramka());
             Assert.True(vento.ReportDay(dzis, "Anna", "1"));
             Odpowiedz("0#r");
@@ -136,8 +138,10 @@ namespace VelviVio.Tests
         public void StawkiPTU()
         {
             Assert.True(vento.SetPTU(new[] { "23", "8", "5", "0", "", "zw", "" }, "1", "Anna"));
+            Odpowiedz("0#p");
             Assert.Equal("$p [7] \"23/8/5/0/101/100/101/1|Anna|\" -> 0#p", Ramka());
             Assert.Equal(0, vento.LBSETAUTOPTU(7, DateTime.Now, 1, new[] { "23", "8", "5", "0", "", "zw", "" }, "1", "Anna"));
+            Odpowiedz("0#P");
             Assert.EndsWith(";1] \"23/8/5/0/101/100/101/1|Anna|\" -> 0#P", Ramka());
             Assert.Equal(0, Okna.Zamykaj(() => vento.LBGETAUTOPTU()));
             Odpowiedz("0#R");
