@@ -54,7 +54,7 @@ namespace VelviVio
                 MessageBox.Show("Brak odpowiedzi z drukarki");
                 return;
             }
-            string matrix = "";
+            string ramka = "";
             if (Ps != null)
             {
                 // Null or empty parameters are skipped, so a left-out optional slot adds no extra
@@ -63,32 +63,32 @@ namespace VelviVio
                 {
                     if (x != string.Empty && x != null)
                     {
-                        matrix += x + ";";
+                        ramka += x + ";";
                     }
                 }
                 if (Ps.Length > 0)
                 {
                     // This removes the trailing ';' left by the loop, so parameters come out as
                     // "a;b" and run straight into the command, e.g. "1;0$h".
-                    matrix = matrix.Remove(matrix.Length - 1);
+                    ramka = ramka.Remove(ramka.Length - 1);
                 }
             }
-            matrix += komenda + inne;
+            ramka += komenda + inne;
             // The till number and cashier are sent only when both are non-empty. Each one ends
             // with CR.
             if (nr_kasy != "" && kasjer != "")
             {
-                matrix += nr_kasy + '\r' + kasjer + '\r';
+                ramka += nr_kasy + '\r' + kasjer + '\r';
             }
             if (check)
             {
                 // The checksum covers the whole body built so far, so it must be appended last,
                 // after the till number and cashier.
-                matrix += SumaKontrolna(matrix);
+                ramka += SumaKontrolna(ramka);
             }
             // Every frame is wrapped as ESC 'P' + body + ESC '\'. CommPortReceived splits replies
             // on the same two markers, so both ends must keep this form.
-            string send = ((char)27) + "P" + matrix + ((char)27) + "\\";
+            string send = GetChar("ESC") + "P" + ramka + GetChar("ESC") + "\\";
             SendPort(send, true);
         }
         //! Wysyła do drukarki PORT
@@ -111,7 +111,7 @@ namespace VelviVio
             DataReceived = receivedStr;
             // Trailing DC1 (char 17) characters are dropped before parsing, so a reply made only
             // of DC1 counts as no reply (-999).
-            receivedStr = receivedStr.TrimEnd((char)17);
+            receivedStr = receivedStr.TrimEnd(GetChar("DC1"));
             if (receivedStr == string.Empty)
             {
                 BladDodajOpis(-999);
@@ -123,8 +123,8 @@ namespace VelviVio
             {
                 return 0;
             }
-            string[] del_1 = { ((char)27) + "P", ((char)27) + @"\" };
-            string[] received = receivedStr.Split(del_1, StringSplitOptions.RemoveEmptyEntries);
+            string[] znacznikiRamki = { GetChar("ESC") + "P", GetChar("ESC") + @"\" };
+            string[] received = receivedStr.Split(znacznikiRamki, StringSplitOptions.RemoveEmptyEntries);
             if (received.Length == 0)//jesli nie ma otrzymano adpowiedzi
             {
 
@@ -139,20 +139,16 @@ namespace VelviVio
                 MessageBox.Show("Drukarka przesłała 2 ramki. Zostanie przeanalizowana tylko pierwsza z nich");
             }
 
-            string aaa = received[0];
-            char[] del_2 = { '$', '#' };
+            string ramka = received[0];
+            char[] separatory = { '$', '#' };
             //usuwanie tatw poczatkowych
-            string[] received1 = aaa.Split(del_2);
+            string[] pola = ramka.Split(separatory);
             int nr;
             // The error number is the text before the first '$' or '#'. A reply with no separator
             // is not recognised, and the code becomes -998.
-            if (received1.Length > 1)
+            if (pola.Length > 1)
             {
-                if (Int32.TryParse(received1[0].ToString(), out nr))
-                {
-                    nr = Int32.Parse(received1[0].ToString());
-                }
-                else
+                if (!Int32.TryParse(pola[0], out nr))
                 {
                     nr = -998;
                 }
@@ -165,28 +161,27 @@ namespace VelviVio
 
             try
             {
-                string nrBledu = aaa.Substring(1, 2);
                 // With the checksum, the last two characters (the checksum digits) are cut off
                 // before the parameters are split.
                 if (check)
                 {
-                    aaa = aaa.Substring(3, aaa.Length - 3 - 2);
+                    ramka = ramka.Substring(3, ramka.Length - 3 - 2);
                 }
                 else
                 {
-                    aaa = aaa.Substring(3, aaa.Length - 3);
+                    ramka = ramka.Substring(3, ramka.Length - 3);
                 }
-                int pos = aaa.IndexOf('/');
+                int pos = ramka.IndexOf('/');
                 if (pos == -1)
                 {
-                    param1 = aaa.Split(';');
+                    param1 = ramka.Split(';');
                 }
                 else
                 {
-                    param1 = aaa.Remove(pos).Split(';');
+                    param1 = ramka.Remove(pos).Split(';');
                     // param2 starts at the '/' itself, so its first element is empty, and the last
                     // two characters are dropped.
-                    param2 = aaa.Substring(pos, aaa.Length - pos - 2).Split('/');
+                    param2 = ramka.Substring(pos, ramka.Length - pos - 2).Split('/');
                 }
             }
             catch
@@ -210,8 +205,8 @@ namespace VelviVio
         */
         private int CommPortReceived(ref string[] param1, bool check)
         {
-            string[] enter1 = null;
-            return (CommPortReceived(ref param1, ref enter1, check, 5));
+            string[] param2 = null;
+            return (CommPortReceived(ref param1, ref param2, check, 5));
         }
 
         //! Czyta z drukarki PORT
@@ -221,16 +216,16 @@ namespace VelviVio
         */
         private int CommPortReceived(ref string[] param1)
         {
-            string[] enter1 = null;
-            return (CommPortReceived(ref param1, ref enter1, false, 5));
+            string[] param2 = null;
+            return (CommPortReceived(ref param1, ref param2, false, 5));
         }
 
         //! Czyta z drukarki PORT
         private int CommPortReceived()
         {
-            string[] enter1 = null;
-            string[] enter2 = null;
-            return (CommPortReceived(ref enter1, ref enter2, false, 5));
+            string[] param1 = null;
+            string[] param2 = null;
+            return (CommPortReceived(ref param1, ref param2, false, 5));
         }
 
         //! Tworzy sume kontrolną
@@ -240,19 +235,19 @@ namespace VelviVio
         */
         private static string SumaKontrolna(string str)
         {
-            string aa = CAbstractDrukarki.StrToHex(str);
-            int bb = 0xff;
-            for (int i = 0; i < aa.Length; i += 2)
+            string hex = StrToHex(str);
+            int suma = 0xff;
+            for (int i = 0; i < hex.Length; i += 2)
             {
                 // The checksum starts at 0xFF and XORs each byte of the body. The body is
                 // everything before the checksum: parameters, command, text, and the till number
                 // and cashier when given. The loop steps two hex digits at a time, one byte per
                 // step. For the body "A" (0x41), 0x41 ^ 0xFF = 0xBE, so "BE" is sent.
-                bb = bb ^ int.Parse(aa.Substring(i, 2), System.Globalization.NumberStyles.HexNumber);
+                suma = suma ^ int.Parse(hex.Substring(i, 2), System.Globalization.NumberStyles.HexNumber);
             }
             // Always two digits, so values below 0x10 keep their leading zero (0x0A gives "0A").
             // Values above 0xFF cannot occur, because every byte fits in eight bits.
-            return bb.ToString("X2");
+            return suma.ToString("X2");
         }
 
         //! addOpis dodaje opis błędu do kontróli
@@ -1442,8 +1437,8 @@ namespace VelviVio
             string receivedStr = ReadPort(20);
             // DC1 characters are trimmed from both ends here, unlike CommPortReceived, which trims
             // only the end.
-            receivedStr = receivedStr.TrimStart((char)17);
-            receivedStr = receivedStr.TrimEnd((char)17);
+            receivedStr = receivedStr.TrimStart(GetChar("DC1"));
+            receivedStr = receivedStr.TrimEnd(GetChar("DC1"));
             if (receivedStr == string.Empty)
             {
                 return false;
