@@ -343,17 +343,17 @@ namespace VelviVio
                 return T("CommPortReceivedNull");
             }
             char c = receivedStr[0];
-            string retu;
+            string status;
             // A valid ENQ status byte lies in 0x60–0x6F. Only the low four bits carry the flags
             // read below.
             if (c >= '`' && c <= 'o')
             {
-                BitArray b = new BitArray(CharToBit(c));
-                retu = b[3] ? "drukarka jest w trybie fiskalnym\r\n" : "drukarka jest w trybie szkoleniowym\r\n";
-                retu += b[2] ? "ostatni rozkaz został wykonany poprawnie\r\n" : "ostatni rozkaz został wykonany nie poprawnie\r\n";
-                retu += b[1] ? "drukarka jest w trybie transakcji\r\n" : "drukarka nie jest w trybie transakcji\r\n";
-                retu += b[0] ? "ostatnia transakcja została sfinalizowana poprawnie." : "ostatnia transakcja nie została sfinalizowana poprawnie.";
-                return retu;
+                BitArray b = CharToBit(c);
+                status = b[3] ? "drukarka jest w trybie fiskalnym\r\n" : "drukarka jest w trybie szkoleniowym\r\n";
+                status += b[2] ? "ostatni rozkaz został wykonany poprawnie\r\n" : "ostatni rozkaz został wykonany nie poprawnie\r\n";
+                status += b[1] ? "drukarka jest w trybie transakcji\r\n" : "drukarka nie jest w trybie transakcji\r\n";
+                status += b[0] ? "ostatnia transakcja została sfinalizowana poprawnie." : "ostatnia transakcja nie została sfinalizowana poprawnie.";
+                return status;
             }
             return T("CommPortReceivedError1");
         }
@@ -390,18 +390,18 @@ namespace VelviVio
             string receivedStr = ReadPort(5);
             if (receivedStr == string.Empty)
             {
-                return receivedStr = T("CommPortReceivedNull");
+                return T("CommPortReceivedNull");
             }
             char c = receivedStr[0];
-            string retu;
+            string status;
             // A valid DLE status byte lies in 0x70–0x77. Only the low three bits carry flags.
             if (c >= 'p' && c <= 'w')
             {
-                BitArray b = new BitArray(CharToBit(c));
-                retu = b[2] ? "On-Line\r\n" : "";
-                retu += b[1] ? "Brak Papieru / rozladowany akumulator\r\n" : "Jest papier\r\n";
-                retu += b[0] ? "Błąd mechanizmu/ sterownika." : "\r\nBrak błędu mechanizmu i sterownika";
-                return retu;
+                BitArray b = CharToBit(c);
+                status = b[2] ? "On-Line\r\n" : "";
+                status += b[1] ? "Brak Papieru / rozladowany akumulator\r\n" : "Jest papier\r\n";
+                status += b[0] ? "Błąd mechanizmu/ sterownika." : "\r\nBrak błędu mechanizmu i sterownika";
+                return status;
             }
             return T("CommPortReceivedError1");
         }
@@ -579,11 +579,11 @@ namespace VelviVio
         {
             string[] Ps = new string[1];
             Ps[0] = "0";
-            string matrix = naglowek;
+            string tekst = naglowek;
             // A 0xFF character is appended after the header text.
-            matrix += (char)0xff;
+            tekst += (char)0xff;
 
-            CommPortSend(Ps, "$f", matrix, "", "", true);
+            CommPortSend(Ps, "$f", tekst, "", "", true);
             string[] p1a = null;
             string[] p2a = null;
 
@@ -742,14 +742,14 @@ namespace VelviVio
             {
                 Ps[i] = P[i].ToString();
             }
-            string matrix = kod + '\r' + wplata.ToString("F2").Replace(',', '.') + '/' + total.ToString("F2").Replace(',', '.') + '/';
+            string tekst = kod + '\r' + wplata.ToString("F2").Replace(',', '.') + '/' + total.ToString("F2").Replace(',', '.') + '/';
             // A discount field is added only for a positive rabat. A zero or negative discount
             // leaves the frame without it.
             if (rabat > 0)
             {
-                matrix += rabat.ToString("F2").Replace(',', '.') + '/';
+                tekst += rabat.ToString("F2").Replace(',', '.') + '/';
             }
-            CommPortSend(Ps, "$e", matrix, "", "", true);
+            CommPortSend(Ps, "$e", tekst, "", "", true);
             string[] p1a = null;
             return CommPortReceived(ref p1a);
         }
@@ -776,8 +776,8 @@ namespace VelviVio
             }
             // Amounts are sent in a fixed slot order: total, 0.00, cash, card, then five 0.00
             // slots. The check and voucher names are fixed texts.
-            string matrix = kod + '\r' + nazwa_karta + '\r' + "nazwa_czeku" + '\r' + "nazwa_bonu" + '\r' + total.ToString("F2").Replace(',', '.') + "/0.00/" + gotowka.ToString("F2").Replace(',', '.') + "/" + karta.ToString("F2").Replace(',', '.') + "/0.00/0.00/0.00/0.00/0.00/";
-            CommPortSend(Ps, "$x", matrix, "", "", true);
+            string tekst = kod + '\r' + nazwa_karta + '\r' + "nazwa_czeku" + '\r' + "nazwa_bonu" + '\r' + total.ToString("F2").Replace(',', '.') + "/0.00/" + gotowka.ToString("F2").Replace(',', '.') + "/" + karta.ToString("F2").Replace(',', '.') + "/0.00/0.00/0.00/0.00/0.00/";
+            CommPortSend(Ps, "$x", tekst, "", "", true);
             string[] p1a = null;
             return CommPortReceived(ref p1a);
         }
@@ -801,19 +801,19 @@ namespace VelviVio
             {
                 Po[i] = P[i].ToString();
             }
-            string matrix = nr_kasy + "\r" + kasjer + "\r" + numer_systemowy + "\r";
+            string tekst = nr_kasy + "\r" + kasjer + "\r" + numer_systemowy + "\r";
             for (int i = 0; i < linia.Length; i++)
             {
                 if (linia[i] != null && linia[i] != "")
                 {
-                    matrix += linia[i] + "\r";
+                    tekst += linia[i] + "\r";
                 }
             }
             for (int i = 0; i < nazwa_form_plat.Length; i++)
             {
                 if (nazwa_form_plat[i] != null && nazwa_form_plat[i] != "")
                 {
-                    matrix += nazwa_form_plat[i] + "\r";
+                    tekst += nazwa_form_plat[i] + "\r";
                 }
             }
             decimal suma = 0;
@@ -824,14 +824,14 @@ namespace VelviVio
             // The change is the total minus the extra payments only; cash is not subtracted. With
             // total 10.00 and wplaty {4.00}, "6.00" is sent.
             decimal reszta = total - suma;
-            matrix += total.ToString("F2").Replace(',', '.') + '/' + reszta.ToString("F2").Replace(',', '.') + "/0.00/" + gotowka.ToString("F2").Replace(',', '.') + "/";
+            tekst += total.ToString("F2").Replace(',', '.') + '/' + reszta.ToString("F2").Replace(',', '.') + "/0.00/" + gotowka.ToString("F2").Replace(',', '.') + "/";
             for (int i = 0; i < wplaty.Length; i++)
             {
-                matrix += wplaty[i].ToString("F2").Replace(',', '.') + "/";
+                tekst += wplaty[i].ToString("F2").Replace(',', '.') + "/";
             }
-            matrix += "0.00/";
+            tekst += "0.00/";
 
-            CommPortSend(Po, "$y", matrix, "", "", true);
+            CommPortSend(Po, "$y", tekst, "", "", true);
             string[] p1a = null;
             return CommPortReceived(ref p1a);
 
@@ -858,8 +858,8 @@ namespace VelviVio
             }
             string[] Ps = new string[1];
             Ps[0] = "0";
-            string matrix = kasjer + '\r' + nr_kasy + '\r';
-            CommPortSend(Ps, "#p", matrix, "", "", true);
+            string tekst = kasjer + '\r' + nr_kasy + '\r';
+            CommPortSend(Ps, "#p", tekst, "", "", true);
             return (CommPortReceived());
         }
 
@@ -881,8 +881,8 @@ namespace VelviVio
             }
             string[] Ps = new string[1];
             Ps[0] = "0";
-            string matrix = (string)kasjer + '\r' + nr_kasy + '\r';
-            CommPortSend(Ps, "#q", matrix, "", "", true);
+            string tekst = kasjer + '\r' + nr_kasy + '\r';
+            CommPortSend(Ps, "#q", tekst, "", "", true);
             return (CommPortReceived());
         }
         //! Wysyła komende #o - Tworzy raport
@@ -959,8 +959,8 @@ namespace VelviVio
         {
             string[] Ps = new string[1];
             Ps[0] = opcja.ToString();
-            string matrix = str.ToString() + '/' + end.ToString() + '/';
-            CommPortSend(Ps, "#o", matrix, nr_kasy, kasjer, true);
+            string tekst = str.ToString() + '/' + end.ToString() + '/';
+            CommPortSend(Ps, "#o", tekst, nr_kasy, kasjer, true);
             return (CommPortReceived());
         }
 
@@ -993,12 +993,12 @@ namespace VelviVio
 
         //! Odczyt stawek PTU - nieobsługiwany dla tej drukarki
         /*! 
-           \param[in, out] TPUP stan stawek PTU
+           \param[in, out] PTU stan stawek PTU
            \return Zawsze zwraca 0
        */
-        public int LBFSTRQ(ref string[] TPU)
+        public int LBFSTRQ(ref string[] PTU)
         {
-            // PTU reading is not supported here. This always returns 0 and leaves TPU untouched.
+            // PTU reading is not supported here. This always returns 0 and leaves PTU untouched.
             return 0;
         }
 
@@ -1023,10 +1023,10 @@ namespace VelviVio
         //! ustawia stawki PTU
         /*! 
            Przyjmuje na wejiście tablice z stawkami VAT i stawia dane stawki na drukarce.
-           \param[in] TPU nowa stawka PTU
+           \param[in] PTU nowa stawka PTU
            \return Zwraca "true" o ile ustawiono stawkę PTU, "false" o ile nie.
         */
-        public override bool SetPTU(string[] TPU, string nr_kasy, string kasjer)
+        public override bool SetPTU(string[] PTU, string nr_kasy, string kasjer)
         {
             if (!IsReceived())
             {
@@ -1034,20 +1034,20 @@ namespace VelviVio
                 return false;
             }
             // Empty rates become "101" and "zw" becomes "100". This writes into the caller's
-            // array, and TPU needs at least seven entries.
+            // array, and PTU needs at least seven entries.
             for (int ii = 0; ii < 7; ii++)
             {
-                if (TPU[ii] == "")
+                if (PTU[ii] == "")
                 {
-                    TPU[ii] = "101";
+                    PTU[ii] = "101";
                 }
-                else if (TPU[ii] == "zw")
+                else if (PTU[ii] == "zw")
                 {
-                    TPU[ii] = "100";
+                    PTU[ii] = "100";
                 }
             }
 
-            int i = this.LBSETPTU(7, DateTime.Today, TPU, nr_kasy, kasjer);
+            int i = this.LBSETPTU(7, DateTime.Today, PTU, nr_kasy, kasjer);
 
             if (i != 0)
             {
@@ -1121,7 +1121,7 @@ namespace VelviVio
             // If closing fails with a printer code, the receipt is cancelled before the result is
             // reported.
             byte[] Pp = { 1, 0 };
-            int i = LBTREXIT(Pp, "", (wplata), total, 0);
+            int i = LBTREXIT(Pp, "", wplata, total, 0);
             if (i > 0)
             {
                 this.TransactionCancel();
@@ -1140,8 +1140,8 @@ namespace VelviVio
         */
         public override bool TransactionFinish(decimal gotowka, decimal karta, decimal total, string nazwa_karty)
         {
-            // Pp1 and Pp2 flag cash and card use at slots 4 and 5. Pp7 stays 0.
-            byte Pp1 = 0, Pp2 = 0, Pp7 = 0;
+            // Pp1 and Pp2 flag cash and card use at slots 4 and 5.
+            byte Pp1 = 0, Pp2 = 0;
             if (gotowka > 0)
             {
                 Pp1 = 1;
@@ -1150,12 +1150,8 @@ namespace VelviVio
             {
                 Pp2 = 1;
             }
-            if (karta > 0)
-            {
-                Pp2 = 1;
-            }
-            byte[] Pp = { 0, 0, 0, 0, Pp1, Pp2, 0, 0, 0, 0, Pp7 };
-            int i = LBTRXEND(Pp, "1KW", (gotowka), (karta), total, 0, nazwa_karty);
+            byte[] Pp = { 0, 0, 0, 0, Pp1, Pp2, 0, 0, 0, 0, 0 };
+            int i = LBTRXEND(Pp, "1KW", gotowka, karta, total, 0, nazwa_karty);
             if (i > 0)
             {
                 this.TransactionCancel();
@@ -1236,13 +1232,13 @@ namespace VelviVio
                 nazwa_form_plat[lp] = nazwa_inne;
                 wplaty[lp++] = inne;
             }
-            lp = LBTRXEND1(Pp, "000", " ", " ", linia, nazwa_form_plat, total, gotowka, wplaty);
+            int i = LBTRXEND1(Pp, "000", " ", " ", linia, nazwa_form_plat, total, gotowka, wplaty);
 
-            if (lp > 0)
+            if (i > 0)
             {
                 this.TransactionCancel();
             }
-            return (Wynik(lp, true));
+            return (Wynik(i, true));
         }
 
         //! Logowanie
@@ -1410,13 +1406,13 @@ namespace VelviVio
             DataReceivedError = "";
             this.TransactionLine(1, "karta", 1, "", 'A', 2, 2, 0);
             MessageBox.Show(DataReceivedError);
-            byte[] r = { 0, 0, 0, 0, 0, 0, 0, 0, 1, 0, 1, 6, 0 };
-            string[] l = new string[0];
-            string[] Pp = { "przelew" };
-            decimal[] v = { 1 };
-            int xx = LBTRXEND1(r, "1", "kasjer", "numer_systemowy", l, Pp, 2, 1, v);
+            byte[] Pp = { 0, 0, 0, 0, 0, 0, 0, 0, 1, 0, 1, 6, 0 };
+            string[] linia = new string[0];
+            string[] nazwa_form_plat = { "przelew" };
+            decimal[] wplaty = { 1 };
+            int i = LBTRXEND1(Pp, "1", "kasjer", "numer_systemowy", linia, nazwa_form_plat, 2, 1, wplaty);
 
-            if (xx > 0)
+            if (i > 0)
             {
                 MessageBox.Show(DataReceivedError);
             }
