@@ -117,9 +117,9 @@ namespace ThermalLib
             return Zamknij("LBTREXIT", kodKaucji, typSuwu, typDruku, forma, przelicznik, n1, n2, wyswietlacz1, wyswietlacz2, kurs);
         }
 
-        public int LBTRXEND1(short kodKaucji, short typSuwu, short typDruku, string przelicznik, string n1, string n2, string n3, string n4, string n5)
+        public int LBTRXEND1(short kodKaucji, short typSuwu, short typDruku, string przelicznik, string razem, string wGotowce, string reszta, string n4, string n5)
         {
-            return Zamknij("LBTRXEND1", kodKaucji, typSuwu, typDruku, przelicznik, n1, n2, n3, n4, n5);
+            return Zamknij("LBTRXEND1", kodKaucji, typSuwu, typDruku, przelicznik, razem, wGotowce, reszta, n4, n5);
         }
 
         public int LBLOGIN(string kasjer, string numer)

@@ -65,14 +65,13 @@ namespace VelviVio.druk_fiskalne
                 handshake = false;
             }
 
-            int ii = cThermalAXForm.AxThermalLib.THLOpenPortEx(handshake, Settings.Port.PortName, Settings.Port.BaudRate);
+            int kod = cThermalAXForm.AxThermalLib.THLOpenPortEx(handshake, Settings.Port.PortName, Settings.Port.BaudRate);
 
             // A library result of 0 means success. The LBSERM(2) result is not checked, so the
             // open counts as successful whatever it returns.
-            if (ii == 0)
+            if (kod == 0)
             {
-                ii = cThermalAXForm.AxThermalLib.LBSERM(2);
-                ii++;
+                cThermalAXForm.AxThermalLib.LBSERM(2);
 
                 return true;
             }
@@ -119,8 +118,7 @@ namespace VelviVio.druk_fiskalne
         /// </summary>
         private void BladDodajOpis(int nrBledu)
         {
-            int kod = nrBledu;
-            switch (kod)
+            switch (nrBledu)
             {
                 case -1:
                     {
@@ -590,7 +588,7 @@ namespace VelviVio.druk_fiskalne
         /// <summary>
         /// Not supported: it shows a message box and reports failure.
         /// </summary>
-        public override bool SetPTU(string[] TPU, string nr_kasy, string kasjer)
+        public override bool SetPTU(string[] PTU, string nr_kasy, string kasjer)
         {
             MessageBox.Show("Brak funkcji");
             return false;
@@ -598,12 +596,11 @@ namespace VelviVio.druk_fiskalne
 
         public override bool TransactionStart()
         {
-            int ki;
             // Opens a receipt with an empty header. A printer already in a transaction answers 95,
             // which Wynik reports as failure.
-            ki = cThermalAXForm.AxThermalLib.LBTRSHDR(0, 0, "", "", "");
+            int kod = cThermalAXForm.AxThermalLib.LBTRSHDR(0, 0, "", "", "");
 
-            return Wynik(ki,true);
+            return Wynik(kod,true);
         }
         
         /// <summary>
@@ -619,13 +616,12 @@ namespace VelviVio.druk_fiskalne
                 op=0;
             else 
                 op=2;
-            int ki;
-            ki = cThermalAXForm.AxThermalLib.LBTRSLN(lp, op, 0, nazwa, ilosc.ToString("F3").Replace(',','.'), ptu.ToString(), cena.ToString("F2").Replace(',','.'), brutto.ToString("F2").Replace(',','.'), rabat.ToString("F2").Replace(',','.'), "");
+            int kod = cThermalAXForm.AxThermalLib.LBTRSLN(lp, op, 0, nazwa, ilosc.ToString("F3").Replace(',','.'), ptu.ToString(), cena.ToString("F2").Replace(',','.'), brutto.ToString("F2").Replace(',','.'), rabat.ToString("F2").Replace(',','.'), "");
             // A positive code is a printer error, so the open receipt is cancelled before
             // reporting. Negative library errors leave the transaction open.
-            if(ki>0)
+            if(kod>0)
                 this.TransactionCancel();
-            return Wynik(ki,true);
+            return Wynik(kod,true);
         }
 
         /// <summary>
@@ -634,8 +630,8 @@ namespace VelviVio.druk_fiskalne
         /// </summary>
         public override bool TransactionCancel()
         {
-            int ki = cThermalAXForm.AxThermalLib.LBTREXITCAN(0, "0", "Kas", "0");
-            return Wynik(ki, true);
+            int kod = cThermalAXForm.AxThermalLib.LBTREXITCAN(0, "0", "Kas", "0");
+            return Wynik(kod, true);
         }
 
         /// <summary>
@@ -649,17 +645,16 @@ namespace VelviVio.druk_fiskalne
             string Przelicznik = "";
             string n1 = "";
             string n2 = "";
-            string n3 = "";
-            string Forma = n3;
+            string Forma = "";
             string NaWyswietlaczu1 = wplata.ToString("F2").Replace(',', '.');
             string NaWyswietlaczu2 = total.ToString("F2").Replace(',', '.');
             // The exchange rate is sent as "0.00", and the payment form and converter are left
             // empty, so the whole payment is taken as cash.
             string Kurs = 0.ToString("F2").Replace(',', '.');
-            int ki = cThermalAXForm.AxThermalLib.LBTREXIT(KodKaucji, TypSuwuPapieru, TypDrukuInformacji, Forma, Przelicznik, n1, n2, NaWyswietlaczu1, NaWyswietlaczu2, Kurs);
-            if(ki>0)
+            int kod = cThermalAXForm.AxThermalLib.LBTREXIT(KodKaucji, TypSuwuPapieru, TypDrukuInformacji, Forma, Przelicznik, n1, n2, NaWyswietlaczu1, NaWyswietlaczu2, Kurs);
+            if(kod>0)
                 this.TransactionCancel();
-            return Wynik(ki, true);
+            return Wynik(kod, true);
         }
 
         /// <summary>
@@ -667,14 +662,13 @@ namespace VelviVio.druk_fiskalne
         /// </summary>
         public override bool TransactionFinish(decimal gotowka, decimal karta, decimal total, string nazwa_karty)
         {
-            short typ1 = 1;
+            short typFormy = 1;
 
-            string nazwa = nazwa_karty;
             string wplata = karta.ToString("F2").Replace(',', '.');
 
             // Registers the card amount as payment form 1; the receipt is closed only when the
             // printer took it.
-            int ki = cThermalAXForm.AxThermalLib.THLAddFormPlat(typ1, nazwa, wplata);
+            int kod = cThermalAXForm.AxThermalLib.THLAddFormPlat(typFormy, nazwa_karty, wplata);
 
             short KodKaucji;
             short TypSuwuPapieru;
@@ -686,19 +680,19 @@ namespace VelviVio.druk_fiskalne
                 TypSuwuPapieru=0;
             short TypDrukuInformacji=1;
             string Przelicznik="";
-            string n1 = total.ToString("F2").Replace(',', '.');
-            string n2 = gotowka.ToString("F2").Replace(',', '.');
+            string Razem = total.ToString("F2").Replace(',', '.');
+            string WGotowce = gotowka.ToString("F2").Replace(',', '.');
             // Change is cash plus card minus total, e.g. 50.00 cash and 30.00 card on 70.00 gives
             // "10.00". This is negative when the payment falls short.
-            string n3 = (karta + gotowka - total).ToString("F2").Replace(',', '.');
+            string Reszta = (karta + gotowka - total).ToString("F2").Replace(',', '.');
             string n4 = "";
             string n5 = "";
             KodKaucji = 0;
-            if (ki == 0)
-                ki = cThermalAXForm.AxThermalLib.LBTRXEND1(KodKaucji, TypSuwuPapieru, TypDrukuInformacji, Przelicznik, n1, n2, n3, n4, n5);
-            if (ki > 0)
+            if (kod == 0)
+                kod = cThermalAXForm.AxThermalLib.LBTRXEND1(KodKaucji, TypSuwuPapieru, TypDrukuInformacji, Przelicznik, Razem, WGotowce, Reszta, n4, n5);
+            if (kod > 0)
                 this.TransactionCancel();
-            return Wynik(ki, true);
+            return Wynik(kod, true);
         }
 
         /// <summary>
@@ -709,21 +703,21 @@ namespace VelviVio.druk_fiskalne
         {
             // Adds card (form 1) and other (form 4) payments only when their amounts are positive,
             // and then closes with the cash remainder, once every form was taken.
-            short typ1 = 1;
+            short typFormy = 1;
 
             string nazwa = nazwa_karty;
             string wplata = karta.ToString("F2").Replace(',', '.');
 
-            int ki = 0;
+            int kod = 0;
             if (karta > 0)
-                ki = cThermalAXForm.AxThermalLib.THLAddFormPlat(typ1, nazwa, wplata); 
+                kod = cThermalAXForm.AxThermalLib.THLAddFormPlat(typFormy, nazwa, wplata); 
             
-            typ1 = 4;
+            typFormy = 4;
             nazwa = nazwa_inne;
             wplata = inne.ToString("F2").Replace(',', '.');
 
-            if (inne > 0 && ki == 0)
-                ki = cThermalAXForm.AxThermalLib.THLAddFormPlat(typ1, nazwa, wplata);
+            if (inne > 0 && kod == 0)
+                kod = cThermalAXForm.AxThermalLib.THLAddFormPlat(typFormy, nazwa, wplata);
             
             short KodKaucji;
             short TypSuwuPapieru;
@@ -735,20 +729,20 @@ namespace VelviVio.druk_fiskalne
                 TypSuwuPapieru = 0;
             short TypDrukuInformacji;
             string Przelicznik;
-            string n1 = total.ToString("F2").Replace(',', '.');
-            string n2 = gotowka.ToString("F2").Replace(',', '.');
-            string n3 = (karta + gotowka + inne - total).ToString("F2").Replace(',', '.');
+            string Razem = total.ToString("F2").Replace(',', '.');
+            string WGotowce = gotowka.ToString("F2").Replace(',', '.');
+            string Reszta = (karta + gotowka + inne - total).ToString("F2").Replace(',', '.');
             string n4 = "";
             string n5 = "";
             KodKaucji = 0;
             TypDrukuInformacji = 1;
             Przelicznik = "";
-            if (ki == 0)
-                ki = cThermalAXForm.AxThermalLib.LBTRXEND1(KodKaucji, TypSuwuPapieru, TypDrukuInformacji, Przelicznik, n1, n2, n3, n4, n5);
+            if (kod == 0)
+                kod = cThermalAXForm.AxThermalLib.LBTRXEND1(KodKaucji, TypSuwuPapieru, TypDrukuInformacji, Przelicznik, Razem, WGotowce, Reszta, n4, n5);
 
-            if (ki > 0)
+            if (kod > 0)
                 this.TransactionCancel();
-            return Wynik(ki, true);
+            return Wynik(kod, true);
         }
 
         /// <summary>
@@ -758,34 +752,34 @@ namespace VelviVio.druk_fiskalne
         {
             // Logs in the cashier under the given till number; the printer rejects bad strings
             // with codes such as 25, 41 or 42.
-            int ki = cThermalAXForm.AxThermalLib.LBLOGIN(kasjer, nr_kasy);
+            int kod = cThermalAXForm.AxThermalLib.LBLOGIN(kasjer, nr_kasy);
             
-            return Wynik(ki, true);
+            return Wynik(kod, true);
         }
 
         public override bool LOGOUT(string kasjer, string nr_kasy)
         {
-            int ki = cThermalAXForm.AxThermalLib.LBLOGOUT(kasjer, nr_kasy);
-            return Wynik(ki, true);
+            int kod = cThermalAXForm.AxThermalLib.LBLOGOUT(kasjer, nr_kasy);
+            return Wynik(kod, true);
         }
 
         public override bool ReportFs(DateTime str,DateTime end,string kasjer,string nr_kasy)
         {
             // Dates go as yy/MM/dd, e.g. 2 March gives "../03/02" after the year, with '/' in
             // every culture.
-            string p3 = str.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
-            string p4 = end.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
+            string od = str.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
+            string doDnia = end.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
             // Report type 0 is the fiscal range report and type 1 the non-fiscal one. The monthly
             // overloads use 6 and 7.
-            int ki = cThermalAXForm.AxThermalLib.LBFSKREP1(0, p3, p4, nr_kasy, kasjer);
-            return Wynik(ki, true);
+            int kod = cThermalAXForm.AxThermalLib.LBFSKREP1(0, od, doDnia, nr_kasy, kasjer);
+            return Wynik(kod, true);
         }
         public override bool Report(DateTime str, DateTime end, string kasjer, string nr_kasy)
         {
-            string p3 = str.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
-            string p4 = end.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
-            int ki = cThermalAXForm.AxThermalLib.LBFSKREP1(1, p3, p4, nr_kasy, kasjer);
-            return Wynik(ki, true);
+            string od = str.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
+            string doDnia = end.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
+            int kod = cThermalAXForm.AxThermalLib.LBFSKREP1(1, od, doDnia, nr_kasy, kasjer);
+            return Wynik(kod, true);
         }
         public override bool ReportFs(DateTime month, string kasjer, string nr_kasy)
         {
@@ -793,39 +787,39 @@ namespace VelviVio.druk_fiskalne
             // e.g. any day in February of a leap year gives 1 to 29 February.
             DateTime st = new DateTime(month.Year, month.Month, 1);
             DateTime end = st.AddMonths(1).AddDays(-1);
-            string p3 = st.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
-            string p4 = end.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
-            int ki = cThermalAXForm.AxThermalLib.LBFSKREP1(6,p3, p4, nr_kasy, kasjer);
-            return Wynik(ki, true);
+            string od = st.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
+            string doDnia = end.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
+            int kod = cThermalAXForm.AxThermalLib.LBFSKREP1(6,od, doDnia, nr_kasy, kasjer);
+            return Wynik(kod, true);
         }
         public override bool Report(DateTime month, string kasjer, string nr_kasy)
         {
             DateTime st = new DateTime(month.Year, month.Month, 1);
             DateTime end = st.AddMonths(1).AddDays(-1);
-            string p3 = st.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
-            string p4 = end.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
-            int ki = cThermalAXForm.AxThermalLib.LBFSKREP1(7, p3, p4, nr_kasy, kasjer);
-            return Wynik(ki, true);
+            string od = st.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
+            string doDnia = end.ToString("yy/MM/dd", CultureInfo.InvariantCulture);
+            int kod = cThermalAXForm.AxThermalLib.LBFSKREP1(7, od, doDnia, nr_kasy, kasjer);
+            return Wynik(kod, true);
         }
         /// <summary>
         /// Report by record numbers. The ints are cast to short, so values above 32767 wrap around.
         /// </summary>
         public override bool ReportFs(int str, int end, string kasjer, string nr_kasy)
         {
-            int ki = cThermalAXForm.AxThermalLib.LBFSKREP2(16, (short)str, (short)end, nr_kasy, kasjer);
-            return Wynik(ki, true);
+            int kod = cThermalAXForm.AxThermalLib.LBFSKREP2(16, (short)str, (short)end, nr_kasy, kasjer);
+            return Wynik(kod, true);
         }
         public override bool Report(int str, int end, string kasjer, string nr_kasy)
         {
-            int ki = cThermalAXForm.AxThermalLib.LBFSKREP2(17, (short)str, (short)end, nr_kasy, kasjer);
-            return Wynik(ki, true);
+            int kod = cThermalAXForm.AxThermalLib.LBFSKREP2(17, (short)str, (short)end, nr_kasy, kasjer);
+            return Wynik(kod, true);
         }
         public override bool ReportDay(DateTime dat, string kasjer, string nr_kasy)
         {
             // The dat argument is not passed on; the daily report goes to the library without any
             // date.
-            int ki = cThermalAXForm.AxThermalLib.LBDAYREP(60, 0, kasjer, nr_kasy);
-            return Wynik(ki, true);
+            int kod = cThermalAXForm.AxThermalLib.LBDAYREP(60, 0, kasjer, nr_kasy);
+            return Wynik(kod, true);
         }
 
         /// <summary>
