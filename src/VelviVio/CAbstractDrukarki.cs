@@ -137,8 +137,8 @@ namespace VelviVio
             }
             catch (Exception ex)
             {
-                StatusChanged = string.Format("{0}", ex.ToString());
-                DataReceivedError = string.Format("{0}", ex.ToString());
+                StatusChanged = ex.ToString();
+                DataReceivedError = ex.ToString();
             }
 
             // Reached after any caught exception too, so the port state rather than the catch
@@ -355,11 +355,11 @@ namespace VelviVio
         /// Turns a control-code name such as "ETX" into its character. Unknown names give '\0'
         /// rather than throwing.
         /// </summary>
-        protected char GetChar(string StringOu)
+        protected char GetChar(string nazwa)
         {
             try
             {
-                ASCII kod = (ASCII)Enum.Parse(typeof(ASCII), StringOu);
+                ASCII kod = (ASCII)Enum.Parse(typeof(ASCII), nazwa);
                 byte[] bajty = new byte[] { (byte)kod };
                 char[] znaki = Encoding.ASCII.GetString(bajty).ToCharArray();
                 return znaki[0];
